@@ -4,10 +4,9 @@ using UnityEngine;
 
 public class TimedDespawner : MonoBehaviour {
 
-	// Use this for initialization
-	void Start () {
-        // Returns the object to its PoolBoss pool as soon as Start runs.
-        PoolBoss.Despawn(transform);
+	// Each spawn from the pool returns the object to it 2 s later.
+	void OnEnable () {
+        StartCoroutine(despaw());
 	}
 	
 	// Update is called once per frame

@@ -2,6 +2,7 @@ using UnityEngine;
 using TMPro;
 using DG.Tweening;
 using UnityEngine.UI;
+using AppodealAds.Unity.Api;
 
 /// <summary>
 /// One active challenge is saved under "challenge" with the tags type, max, desc, progress,
@@ -105,7 +106,10 @@ public class challengeManager : MonoBehaviour
     }
     public void showRewardedAdForSkip()
     {
-
+        if (Appodeal.show(Appodeal.REWARDED_VIDEO))
+        {
+            skipChallenge();
+        }
     }
     public void skipChallenge()
     {

@@ -95,8 +95,8 @@ public class enemy : MonoBehaviour
     }
     void OnTriggerEnter(Collider other)
     {
-        // isColliding lets one contact deal one hit until an exit from a cop or the player clears
-        // it.
+        // isColliding lets one contact deal one hit until an exit from a cop or the player, or
+        // resetCollision a second later, clears it.
         if (!isColliding)
         {
             if (other.CompareTag("Enemy"))
@@ -238,6 +238,7 @@ public class enemy : MonoBehaviour
     IEnumerator resetCollision()
     {
         yield return new WaitForSeconds(1);
+        isColliding = false;
     }
     IEnumerator resetTireTrails()
     {

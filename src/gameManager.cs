@@ -65,6 +65,7 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 	bool madeHighscore;
 	
 	void Start() {
+		Appodeal.setRewardedVideoCallbacks(this);
 		Appodeal.initialize("YOUR_APPODEAL_APP_KEY", Appodeal.INTERSTITIAL | Appodeal.BANNER | Appodeal.REWARDED_VIDEO);
 		Appodeal.show(Appodeal.BANNER_BOTTOM);
 		
@@ -169,6 +170,7 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 	}
 	
 	public void revive() {
+		revived = true;
 		StartCoroutine(makeInvincible(3));
 		bgSpeakers[1].volume = 0;
 		bgSpeakers[2].volume = 0.08f;
@@ -214,7 +216,11 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 			feverScript.toggleFever(false);
 		}
 		yield return new WaitForSeconds(1);
-		showGameOverScreen();
+		if(canRevive() && !revived) {
+			revivePanel.SetActive(true);
+		} else {
+			showGameOverScreen();
+		}
 	}
 	
 	void showGameOverScreen() {
@@ -305,6 +311,9 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 		challengeManagerScript.saveProgress(7, amount);
 		
 		yield return new WaitForSeconds(0.25f);
+		foreach(TextMeshProUGUI c in coinLabel) {
+			c.text = coin + string.Empty;
+		}
 	}
 	
 	/// <summary>
@@ -315,30 +324,38 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 		coin -= amount;
 		ES2.Save(coin, "coin");
 		
-		// Reports the spent amount to the same challenge ids as earned coins.
-		challengeManagerScript.saveProgress(2, amount);
-		challengeManagerScript.saveProgress(7, amount);
 		if(tempCoin>coin) {
 			yield return new WaitForSeconds(0.01f);
+		}
+		foreach(TextMeshProUGUI c in coinLabel) {
+			c.text = coin + string.Empty;
 		}
 	}
 	
 	/// <summary>
-	/// Starts an endlessly looping blink tween that this method never kills; only the invincible
-	/// flag is cleared after the delay.
+	/// Blinks the active skin while the player is invincible, then stops the blink and puts the
+	/// material back as it was.
 	/// </summary>
 	public IEnumerator makeInvincible(float delay) {
 		playerMovementScript.invincible = true;
 		Sequence seq = DOTween.Sequence();
 		Material mat = activePlayerSkin.GetComponent<MeshRenderer>().material;
+		float alpha = mat.GetFloat("_Alpha");
+		float texPower = mat.GetFloat("_MainTexPower");
 		seq.Append(mat.DOFloat(0.8f, "_Alpha", 0.15f)).
 			Join(mat.DOFloat(0.25f, "_MainTexPower", 0.15f)).
 			SetLoops(-1, LoopType.Yoyo);
 		yield return new WaitForSeconds(delay);
+		seq.Kill();
+		mat.SetFloat("_Alpha", alpha);
+		mat.SetFloat("_MainTexPower", texPower);
 		playerMovementScript.invincible = false;
 	}
 	
 	public void showRewardedAdForCoins(GameObject coinContainer) {
+		if(Appodeal.show(Appodeal.REWARDED_VIDEO)) {
+			coinContainer.SetActive(true);
+		}
 	}
 	
 	public void giftCoins(int amount) {
