@@ -50,6 +50,14 @@ public abstract class game : IDisposable {
 		ui.showGame();
 	}
 
+	/// <summary>Three hits, then gameOver's second of waiting.</summary>
+	protected void wreck() {
+		for (int i = 0; i < 3; i++) {
+			car.giveDamage();
+		}
+		Engine.run(1.1f);
+	}
+
 	protected static void saveChallenge(int type, int max, int progress = 0, int tries = 0) {
 		ES2.Save(type, "challenge?tag=type");
 		ES2.Save(max, "challenge?tag=max");

@@ -122,10 +122,7 @@ public class jobs : game {
 		launch();
 		playQuietly();
 		manager.giftCoins(30);
-		for (int i = 0; i < 3; i++) {
-			car.giveDamage();
-		}
-		Engine.run(1.1f);
+		wreck();
 		Assert.True(shown("revive"));
 		Assert.False(shown("gameOver"));
 		manager.showRewardedAdForRevive();
@@ -149,10 +146,7 @@ public class jobs : game {
 		Assert.Equal(1, skin.GetFloat("_Alpha"));
 		Assert.Equal(1, skin.GetFloat("_MainTexPower"));
 
-		for (int i = 0; i < 3; i++) {
-			car.giveDamage();
-		}
-		Engine.run(1.1f);
+		wreck();
 		Assert.True(shown("gameOver"));
 		Assert.False(shown("revive"));
 	}
@@ -161,10 +155,7 @@ public class jobs : game {
 	public void closing_the_revive_shows_the_game_over_screen() {
 		launch();
 		playQuietly();
-		for (int i = 0; i < 3; i++) {
-			car.giveDamage();
-		}
-		Engine.run(1.1f);
+		wreck();
 		manager.closeRevive();
 		Assert.True(shown("gameOver"));
 		Assert.False(shown("revive"));
