@@ -13,7 +13,10 @@ public class bgmusic : MonoBehaviour
       instance = this;
 
       else if (instance != this)         
+      {
       Destroy(gameObject);    
+      return;
+      }
       
       DontDestroyOnLoad(gameObject);
       AudioSource[] aaa= GetComponents<AudioSource>();

@@ -182,6 +182,8 @@ public class enemy : MonoBehaviour
                 case 0:
                     PoolBoss.SpawnInPool(explosionFx, transform.position, Quaternion.identity);
                     PoolBoss.Despawn(transform);
+                    // The despawned car leaves the fever proximity list.
+                    feverScript.carsInProximity.Remove(transform);
                     // Each destroyed cop schedules a same-type replacement 0.1 to 0.5 s later.
                     spawnerScript.StartCoroutine(spawnerScript.spawn(Random.Range(0.1f, 0.5f), (int)copType, true));
                     gameManagerScript.StartCoroutine(gameManagerScript.addScore(score));

@@ -92,10 +92,10 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 		if(ES2.Exists("purchase")) {
 			purchaseList = ES2.LoadList<int>("purchase?tag=cars");
 		}
-		// If nothing is purchased besides 0, the list is empty and indexing it throws.
+		// If nothing is purchased besides 0, skin 1 is used as without a saved choice.
 		if(index==0) {
 			purchaseList.Remove(0);
-			int randomIndex = purchaseList[Random.Range(0, purchaseList.Count)];
+			int randomIndex = purchaseList.Count==0? 1 : purchaseList[Random.Range(0, purchaseList.Count)];
 			index = randomIndex;
 		}
 		
@@ -269,7 +269,7 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 		
 		if(tempScore<score) {
 			yield return new WaitForSeconds(0.0001f);
-			highScoreLabel.text = score + string.Empty;
+			highScoreLabel.text = highScore + string.Empty;
 		}
 		}
 	}

@@ -9,6 +9,7 @@ public class jobs : game {
 	public void launch_shows_the_saved_values_rolls_an_in_total_challenge_and_keeps_the_spawner_off() {
 		ES2.Save(7, "coin");
 		ES2.Save(42, "highScore");
+		ES2.Save(0, "equippedCar");
 		launch();
 		Engine.run(2);
 		Assert.Equal("7", manager.coinLabel[0].text);
@@ -17,10 +18,13 @@ public class jobs : game {
 		Assert.False(manager.GetComponent<spawner>().enabled);
 		Assert.Empty(inPlay("cop"));
 		Assert.Equal(0, manager.score);
+		Assert.Same(car.transform.GetChild(0).GetChild(1), manager.activePlayerSkin);
+		Assert.True(manager.activePlayerSkin.gameObject.activeSelf);
 	}
 
 	[Fact]
 	public void play_starts_the_run_that_scores_a_point_a_second_among_cops_and_coins() {
+		ES2.Save(42, "highScore");
 		launch();
 		Engine.run(0.5f);
 		ui.showGame();
@@ -29,6 +33,7 @@ public class jobs : game {
 		Assert.False(shown("menu"));
 		Assert.Equal(2, manager.score);
 		Assert.Equal("2", manager.gameScoreLabel.text);
+		Assert.Equal("42", manager.highScoreLabel.text);
 		Assert.NotEmpty(inPlay("cop"));
 		Assert.NotEmpty(inPlay("coin"));
 	}
@@ -105,11 +110,12 @@ public class jobs : game {
 		saveChallenge(0, 5);
 		launch();
 		playQuietly();
-		var first = spawn("cop", new Vector3(100, 0, 100));
+		var first = spawn("cop", new Vector3(10, 0, 0));
 		first.GetComponent<enemy>().health = 1;
-		var second = spawn("cop", new Vector3(100, 0, 100));
+		var second = spawn("cop", new Vector3(10, 0, 0));
 		Engine.frame();
 		Assert.False(first.gameObject.activeSelf);
+		Assert.DoesNotContain(first, manager.feverScript.carsInProximity);
 		Assert.Equal(4, second.GetComponent<enemy>().health);
 		Assert.Equal(10, manager.score);
 		Assert.Equal(1, ES2.Load<int>("challenge?tag=progress"));
