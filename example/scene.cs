@@ -125,7 +125,7 @@ public static class scene {
 		ground.AddComponent<uvScroll>().mr = ground.AddComponent<MeshRenderer>();
 		var lamps = make("lamps");
 		lamps.AddComponent<MeshRenderer>();
-		lamps.AddComponent<colocChanger>().colors = new[] { Color.magenta, Color.white };
+		lamps.AddComponent<colorChanger>().colors = new[] { Color.magenta, Color.white };
 
 		// Prefabs: inactive objects that PoolBoss copies.
 		var coinPrefab = make("coin", null, false);

@@ -6,7 +6,7 @@ public class TimedDespawner : MonoBehaviour {
 
 	// Each spawn from the pool returns the object to it 2 s later.
 	void OnEnable () {
-        StartCoroutine(despaw());
+        StartCoroutine(despawn());
 	}
 	
 	// Update is called once per frame
@@ -14,7 +14,7 @@ public class TimedDespawner : MonoBehaviour {
 		
 	}
 
-    IEnumerator despaw()
+    IEnumerator despawn()
     {
         yield return new WaitForSeconds(2);
         PoolBoss.Despawn(this.transform);

@@ -1,6 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
-public class colocChanger : MonoBehaviour
+public class colorChanger : MonoBehaviour
 {
     public Color[] colors;
     MeshRenderer mr;
