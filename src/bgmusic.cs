@@ -19,15 +19,15 @@ public class bgmusic : MonoBehaviour
       }
       
       DontDestroyOnLoad(gameObject);
-      AudioSource[] aaa= GetComponents<AudioSource>();
-      for (int i = 0; i < aaa.Length; i++)
+      AudioSource[] sources= GetComponents<AudioSource>();
+      for (int i = 0; i < sources.Length; i++)
       {
           // The first AudioSource is left alone. The others ignore listener volume and start
           // playing.
           if (i!=0)
           {
-              aaa[i].ignoreListenerVolume=true;
-              aaa[i].Play();
+              sources[i].ignoreListenerVolume=true;
+              sources[i].Play();
           }
       }
  }

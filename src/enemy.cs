@@ -35,7 +35,7 @@ public class enemy : MonoBehaviour
     private gameManager gameManagerScript;
     private fever feverScript;
     private Rigidbody rb;
-    int i;
+    int sirenIndex;
     void Start()
     {
         rb = GetComponent<Rigidbody>();
@@ -163,11 +163,11 @@ public class enemy : MonoBehaviour
             siren.SetActive(false);
         }
         // Only the first two siren lights are cycled, so the array needs at least two.
-        sireLights[i].SetActive(true);
-        i++;
-        if (i == 2)
+        sireLights[sirenIndex].SetActive(true);
+        sirenIndex++;
+        if (sirenIndex == 2)
         {
-            i = 0;
+            sirenIndex = 0;
         }
     }
     void giveDamage()

@@ -57,8 +57,8 @@ public class fever : MonoBehaviour {
 	/// Called every frame while the bar sits at full or empty, so the exact bloom intensity checks
 	/// act as the guard that runs each transition once.
 	/// </summary>
-	public void toggleFever(bool param) {
-		isFever = param;
+	public void toggleFever(bool on) {
+		isFever = on;
 		if(isFever) {
 			// Intensity 0.5 means not yet in fever; once the tween starts it leaves 0.5, so later
 			// calls skip the bonus, sounds and tweens.

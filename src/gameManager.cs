@@ -83,7 +83,7 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 			highScoreLabel.text = highScore + string.Empty;
 		}
 		
-		Transform temp = player.transform.GetChild(0);
+		Transform skins = player.transform.GetChild(0);
 
 		// Without a saved choice skin 1 is used; a saved 0 means pick a random purchased car other
 		// than 0.
@@ -101,8 +101,8 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 		
 		// The index also selects a child of the player's first child, so saved car numbers must
 		// match child order.
-		temp.GetChild(index).gameObject.SetActive(true);
-		activePlayerSkin = temp.GetChild(index);
+		skins.GetChild(index).gameObject.SetActive(true);
+		activePlayerSkin = skins.GetChild(index);
 		
 		if(index==22) {
 			player.transform.GetChild(1).gameObject.SetActive(false);
@@ -250,7 +250,7 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 		if(gameStarted) {
 		// The previous score is kept so the label update after the wait runs only when the score
 		// actually rose.
-		int tempScore = score;
+		int previousScore = score;
 		score += amount;
 		
 		challengeManagerScript.saveProgress(3, amount);
@@ -267,7 +267,7 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 			highScoreLabel.text = highScore + string.Empty;
 		}
 		
-		if(tempScore<score) {
+		if(previousScore<score) {
 			yield return new WaitForSeconds(0.0001f);
 			highScoreLabel.text = highScore + string.Empty;
 		}
@@ -282,14 +282,14 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 		feverMultiplier++;
 		StartCoroutine(addScore(feverMultiplier*4));
 		feverLabel.DOFade(1, 0.25f);
-		var temp = feverLabel.transform.GetChild(0).GetComponent<TextMeshProUGUI>();
-		temp.text = "X" + feverMultiplier;
+		var multiplierLabel = feverLabel.transform.GetChild(0).GetComponent<TextMeshProUGUI>();
+		multiplierLabel.text = "X" + feverMultiplier;
 		// Stored so resetFeverMultiplier can kill the pop animation if fever ends mid-play.
 		seq = DOTween.Sequence();
-		seq.Append(temp.DOColor(Color.magenta, 0.25f)).
-			Join(temp.transform.DOPunchScale(new Vector3(1.3f, 1.3f, 1.3f), 0.25f, 10, 1)).
-				Append(temp.DOColor(Color.white, 0.25f)).
-					Join(temp.transform.DOScale(new Vector3(1, 1, 1), 0.25f));
+		seq.Append(multiplierLabel.DOColor(Color.magenta, 0.25f)).
+			Join(multiplierLabel.transform.DOPunchScale(new Vector3(1.3f, 1.3f, 1.3f), 0.25f, 10, 1)).
+				Append(multiplierLabel.DOColor(Color.white, 0.25f)).
+					Join(multiplierLabel.transform.DOScale(new Vector3(1, 1, 1), 0.25f));
 		
 	}
 	
@@ -298,8 +298,8 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 		if(seq!=null) {
 			seq.Kill();
 		}
-		var temp = feverLabel.transform.GetChild(0).GetComponent<TextMeshProUGUI>();
-		temp.DOFade(0, 0.25f);
+		var multiplierLabel = feverLabel.transform.GetChild(0).GetComponent<TextMeshProUGUI>();
+		multiplierLabel.DOFade(0, 0.25f);
 		feverLabel.DOFade(0, 0.25f);
 	}
 	
@@ -320,11 +320,11 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 	/// Coins can go below zero; nothing here checks the balance.
 	/// </summary>
 	public IEnumerator subCoin(int amount) {
-		int tempCoin = coin;
+		int previousCoin = coin;
 		coin -= amount;
 		ES2.Save(coin, "coin");
 		
-		if(tempCoin>coin) {
+		if(previousCoin>coin) {
 			yield return new WaitForSeconds(0.01f);
 		}
 		foreach(TextMeshProUGUI c in coinLabel) {
@@ -338,15 +338,15 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 	/// </summary>
 	public IEnumerator makeInvincible(float delay) {
 		playerMovementScript.invincible = true;
-		Sequence seq = DOTween.Sequence();
+		Sequence blink = DOTween.Sequence();
 		Material mat = activePlayerSkin.GetComponent<MeshRenderer>().material;
 		float alpha = mat.GetFloat("_Alpha");
 		float texPower = mat.GetFloat("_MainTexPower");
-		seq.Append(mat.DOFloat(0.8f, "_Alpha", 0.15f)).
+		blink.Append(mat.DOFloat(0.8f, "_Alpha", 0.15f)).
 			Join(mat.DOFloat(0.25f, "_MainTexPower", 0.15f)).
 			SetLoops(-1, LoopType.Yoyo);
 		yield return new WaitForSeconds(delay);
-		seq.Kill();
+		blink.Kill();
 		mat.SetFloat("_Alpha", alpha);
 		mat.SetFloat("_MainTexPower", texPower);
 		playerMovementScript.invincible = false;

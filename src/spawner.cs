@@ -22,8 +22,8 @@ public class spawner : MonoBehaviour {
     public GameObject spawnedTank;
 
     public AudioClip[] copSpawnSfx;
-    int tempCoinSpawnPoints = -1;
-    int tempSpawnPoints = -1;
+    int pinnedCoinSpawnPoint = -1;
+    int pinnedSpawnPoint = -1;
     public bool radio_1,radio_2;
 
     public AudioSource _speaker;
@@ -41,7 +41,7 @@ public class spawner : MonoBehaviour {
         {
             // Pins coin i to spawn point i, so there must be at least maxCoins coin points.
             // spawnCoin resets this override afterwards.
-            tempCoinSpawnPoints = i;
+            pinnedCoinSpawnPoint = i;
             spawnCoin();
         }
 
@@ -96,17 +96,17 @@ public class spawner : MonoBehaviour {
             StartCoroutine(spawn(Random.Range(0.1f,0.5f),copId,false));
     }
 
-    public IEnumerator spawn(float randomDelay,int id,bool respawned)
+    public IEnumerator spawn(float delay,int id,bool respawned)
     {
-        yield return new WaitForSeconds(randomDelay);
+        yield return new WaitForSeconds(delay);
         Debug.Log("trying" + id );
-        int a = Random.Range(0, spawnPoints.childCount);
-        if(tempSpawnPoints > -1)
+        int point = Random.Range(0, spawnPoints.childCount);
+        if(pinnedSpawnPoint > -1)
         {
-            a = tempSpawnPoints;
+            point = pinnedSpawnPoint;
         }
 
-        Vector3 pos = spawnPoints.GetChild(a).position;
+        Vector3 pos = spawnPoints.GetChild(point).position;
 
         // Flattens to the ground plane whatever the marker's height.
         pos.y = 0;
@@ -116,13 +116,13 @@ public class spawner : MonoBehaviour {
 
     public void spawnCoin()
     {
-        int a = Random.Range(0, coinSpawnPoints.childCount);
-        if(tempCoinSpawnPoints > -1)
+        int point = Random.Range(0, coinSpawnPoints.childCount);
+        if(pinnedCoinSpawnPoint > -1)
         {
-            a = tempCoinSpawnPoints;
+            point = pinnedCoinSpawnPoint;
         }
 
-        Vector3 pos = coinSpawnPoints.GetChild(a).position;
+        Vector3 pos = coinSpawnPoints.GetChild(point).position;
 
         pos.y = 0;
         // With random = 1 the loop runs once at i = 0. Integer random/2 is 0, so the else branch
@@ -133,17 +133,17 @@ public class spawner : MonoBehaviour {
             // Spawns only while there are fewer live coins than coinsPooled.
             if(PoolBoss.PoolItemInfoByName(coinPrefab.name).SpawnedClones.Count < coinsPooled )
             {
-                Transform temp = PoolBoss.SpawnInPool(coinPrefab,pos,Quaternion.Euler(0,(Random.Range(0,360)),0));
+                Transform spawnedCoin = PoolBoss.SpawnInPool(coinPrefab,pos,Quaternion.Euler(0,(Random.Range(0,360)),0));
 
                 if(i>random/2)
                 {
 
-                    temp.DOMoveX(temp.transform.position.x + (i/2)*5,0);    
-                    temp.DOMoveZ(temp.transform.position.z + (i/2)*5,0);    
+                    spawnedCoin.DOMoveX(spawnedCoin.transform.position.x + (i/2)*5,0);    
+                    spawnedCoin.DOMoveZ(spawnedCoin.transform.position.z + (i/2)*5,0);    
                 }
                 else
                 {
-                   temp.DOMoveX(temp.transform.position.x + (i)*5,0);
+                   spawnedCoin.DOMoveX(spawnedCoin.transform.position.x + (i)*5,0);
 
                 }
 
@@ -151,7 +151,7 @@ public class spawner : MonoBehaviour {
        }
 
         
-        tempCoinSpawnPoints = -1;
+        pinnedCoinSpawnPoint = -1;
     }
 
     IEnumerator radioCooldown()
