@@ -18,7 +18,7 @@ using ControlFreak2;
     int touchCount = 0; // Number of touches this frame
     int lastTouchCount = 0; // Number of touches last frame
 
-    Vector2 dir = new Vector2 (0f, 0f);
+    Vector2 dir = Vector2.zero;
     float threshold = 0.0f;
     
     public float defaultThreshold = 1.0f;
@@ -43,7 +43,7 @@ using ControlFreak2;
                 
             // Rotating only occurs while the difference between the last and the current
             // touch position reaches the threshold.
-            if (Mathf.Abs( currentTouchPosition.x - lastTouchPosition.x) >= (float)threshold || Mathf.Abs( currentTouchPosition.y - lastTouchPosition.y) >= (float)threshold)
+            if (Mathf.Abs( currentTouchPosition.x - lastTouchPosition.x) >= threshold || Mathf.Abs( currentTouchPosition.y - lastTouchPosition.y) >= threshold)
             {
                 float dirVal = currentTouchPosition.x - lastTouchPosition.x;
                 float forwardVal = currentTouchPosition.y - lastTouchPosition.y;

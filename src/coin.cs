@@ -44,7 +44,7 @@ public class coin : MonoBehaviour
     {
         float distance = Vector3.Distance(transform.position, player.position);
         // Coins more than 300 units from the player go back to the pool.
-        if (Vector3.Distance(transform.position, player.position) > 300)
+        if (distance > 300)
         {
             PoolBoss.Despawn(transform);
         }

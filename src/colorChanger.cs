@@ -8,7 +8,7 @@ public class colorChanger : MonoBehaviour
     {
         mr = GetComponent<MeshRenderer>();
         // The first change is immediate. The interval is a whole 5 to 9 seconds, fixed per object.
-        InvokeRepeating("changeColor", 0, (float)Random.Range(5, 10));
+        InvokeRepeating("changeColor", 0, Random.Range(5, 10));
     }
     void changeColor()
     {

@@ -73,7 +73,7 @@ public class fever : MonoBehaviour {
 				}
 				gameManagerScript._cam.DOPunchPosition(new Vector3(1.3f,1.3f,1.3f), 0.5f, 10, 1).OnComplete(()=> {
 					// A zero-strength punch after the first one ends.
-					gameManagerScript._cam.DOPunchPosition(new Vector3(), 0, 10, 1);
+					gameManagerScript._cam.DOPunchPosition(Vector3.zero, 0, 10, 1);
 				});
 				// Swaps the background tracks, muting index 2 and raising index 3; requires at
 				// least four sources on the music object.

@@ -95,8 +95,7 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 		// If nothing is purchased besides 0, skin 1 is used as without a saved choice.
 		if(index==0) {
 			purchaseList.Remove(0);
-			int randomIndex = purchaseList.Count==0? 1 : purchaseList[Random.Range(0, purchaseList.Count)];
-			index = randomIndex;
+			index = purchaseList.Count==0? 1 : purchaseList[Random.Range(0, purchaseList.Count)];
 		}
 		
 		// The index also selects a child of the player's first child, so saved car numbers must
@@ -234,8 +233,7 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 	}
 	
 	bool canRevive() {
-		bool temp = true;
-		return temp;
+		return true;
 	}
 
 	public void restartGame() {
@@ -289,7 +287,7 @@ public class gameManager : MonoBehaviour, IRewardedVideoAdListener {
 		seq.Append(multiplierLabel.DOColor(Color.magenta, 0.25f)).
 			Join(multiplierLabel.transform.DOPunchScale(new Vector3(1.3f, 1.3f, 1.3f), 0.25f, 10, 1)).
 				Append(multiplierLabel.DOColor(Color.white, 0.25f)).
-					Join(multiplierLabel.transform.DOScale(new Vector3(1, 1, 1), 0.25f));
+					Join(multiplierLabel.transform.DOScale(Vector3.one, 0.25f));
 		
 	}
 	

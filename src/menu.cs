@@ -184,7 +184,7 @@ public class menu : MonoBehaviour {
 	}
 	
 	public void buttonScaleUp(GameObject btn) {
-		btn.transform.localScale = new Vector3(1, 1, 1);
+		btn.transform.localScale = Vector3.one;
 	}
 	
 	/// <summary>

@@ -111,7 +111,7 @@ public class spawner : MonoBehaviour {
         // Flattens to the ground plane whatever the marker's height.
         pos.y = 0;
        
-        Transform temp = PoolBoss.SpawnInPool(copPrefab,pos,Quaternion.Euler(0,(Random.Range(0,360)),0));
+        PoolBoss.SpawnInPool(copPrefab,pos,Quaternion.Euler(0,(Random.Range(0,360)),0));
     }   
 
     public void spawnCoin()
@@ -138,12 +138,12 @@ public class spawner : MonoBehaviour {
                 if(i>random/2)
                 {
 
-                    spawnedCoin.DOMoveX(spawnedCoin.transform.position.x + (i/2)*5,0);    
-                    spawnedCoin.DOMoveZ(spawnedCoin.transform.position.z + (i/2)*5,0);    
+                    spawnedCoin.DOMoveX(spawnedCoin.position.x + (i/2)*5,0);    
+                    spawnedCoin.DOMoveZ(spawnedCoin.position.z + (i/2)*5,0);    
                 }
                 else
                 {
-                   spawnedCoin.DOMoveX(spawnedCoin.transform.position.x + (i)*5,0);
+                   spawnedCoin.DOMoveX(spawnedCoin.position.x + (i)*5,0);
 
                 }
 
